@@ -1,0 +1,158 @@
+using System;
+using System.Windows.Forms;
+using System.CodeDom.Compiler;
+using Microsoft.CSharp;
+using System.IO;
+using System.Reflection;
+namespace Subassembly
+{
+	class Overlay_With_Widening_Lane
+	{
+		private static Object _subassemblyProxy = null;
+
+		private static MethodInfo _DrawMethod = null;
+
+		private static MethodInfo _GetLogicalNamesMethod = null;
+
+		private static MethodInfo _GetInputParametersMethod = null;
+
+		private static MethodInfo _GetOutputParametersMethod = null;
+
+
+		static Overlay_With_Widening_Lane()
+		{
+			// find proxy dll path
+			string thisFileFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+			string subassemblyProxyDllPath = Path.Combine(thisFileFolder, "49370c54cb5d4b5eaccf33812d46b575_Proxy.dll");
+
+			// proxy dll template path
+			string commonAppDataPath = Path.GetDirectoryName(Application.ExecutablePath);
+			string proxyDllTemplateFile = Path.Combine(commonAppDataPath, "ProxyDllTemplate.tpl");
+
+			// If the proxy exists but the template is missing, the constructor returns before
+			// loading, so every delegating method fails on its null MethodInfo.
+			bool needRebuildDll = false;
+			if (!File.Exists(subassemblyProxyDllPath))
+			{
+				needRebuildDll = true;
+			}
+			else if (File.Exists(proxyDllTemplateFile))
+			{
+				DateTime lastWriteTime_subassemblyProxyDllPath = File.GetLastWriteTime(subassemblyProxyDllPath);
+				DateTime lastWriteTime_proxyDllTemplateFile = File.GetLastWriteTime(proxyDllTemplateFile);
+				// The proxy is rebuilt only when it is strictly older than the template; equal
+				// write times keep the existing proxy.
+				if (lastWriteTime_subassemblyProxyDllPath < lastWriteTime_proxyDllTemplateFile)
+					needRebuildDll = true;
+			}
+			else
+			{
+				// unable to find dll template, do nothing
+				return;
+			}
+
+			if (needRebuildDll)
+			{
+				// read codes
+				string strCodes = File.ReadAllText(proxyDllTemplateFile);
+				// The three placeholders are replaced literally; any placeholder spelled
+				// differently in the template stays in the source as written.
+				strCodes = strCodes.Replace("%SubassemblyClassName_Proxy%", "Overlay_With_Widening_Lane");
+				strCodes = strCodes.Replace("%XamlFileName_Proxy%", "49370c54cb5d4b5eaccf33812d46b575");
+				strCodes = strCodes.Replace("%Version_Proxy%", "13.3.854.0");
+
+				// assemblies referenced
+				string strAssemblyReferenced1 = "System.Windows.Forms.dll";
+				string strAssemblyReferenced2 = "Microsoft.CSharp.dll";
+				string strAssemblyReferenced3 = "System.dll";
+				string[] assemblies = { strAssemblyReferenced1, strAssemblyReferenced2, strAssemblyReferenced3 };
+
+				// remove dll file
+				if (File.Exists(subassemblyProxyDllPath))
+					File.Delete(subassemblyProxyDllPath);
+
+				// build dll
+				CompileCodes(strCodes, assemblies, subassemblyProxyDllPath);
+			}
+
+			// init methods
+			InitializeMethods(subassemblyProxyDllPath);
+		}
+
+
+		// init methods
+		private static void InitializeMethods(string dllFile)
+		{
+			// Any load or lookup failure is swallowed, leaving whichever fields were already set
+			// and the rest null.
+			try
+			{
+				// load dll
+				Assembly assembly = Assembly.LoadFrom(dllFile);
+				// The type is looked up in a fixed namespace, so the template must declare the
+				// class there.
+				var subassemblyProxy = assembly.GetType("Autodesk.SubassemblyComposer.CivilRuntime.Overlay_With_Widening_Lane", true);
+
+				// look up methods
+				_DrawMethod = subassemblyProxy.GetMethod("Draw");
+
+				_GetLogicalNamesMethod = subassemblyProxy.GetMethod("GetLogicalNames");
+
+				_GetInputParametersMethod = subassemblyProxy.GetMethod("GetInputParameters");
+
+				_GetOutputParametersMethod = subassemblyProxy.GetMethod("GetOutputParameters");
+
+				// create proxy object
+				_subassemblyProxy = Activator.CreateInstance(subassemblyProxy);
+			}
+			catch (System.Exception)
+			{
+			}
+		}
+
+
+		// compile codes to dll
+		private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
+		{
+			// Passing true keeps the compiled assembly on disk at outputDLLPath, which the
+			// freshness check depends on next time.
+			var cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
+			cp.GenerateExecutable = false;
+			using (var cSharpCodeProvider = new CSharpCodeProvider())
+			{
+				CompilerResults cr = cSharpCodeProvider.CompileAssemblyFromSource(cp, sourceCodes);
+				if (cr.Errors.HasErrors)
+				{
+					// A compile failure escapes the static constructor, so every later use of this
+					// type throws TypeInitializationException.
+					throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+				}
+			}
+		}
+
+
+		/// <summary>
+		/// The return value of each invoked method is discarded, and each call throws if
+		/// initialization did not complete.
+		/// </summary>
+		public void Draw()
+		{
+			_DrawMethod.Invoke(_subassemblyProxy, null);
+		}
+
+		public void GetLogicalNames()
+		{
+			_GetLogicalNamesMethod.Invoke(_subassemblyProxy, null);
+		}
+
+		public void GetOutputParameters()
+		{
+			_GetOutputParametersMethod.Invoke(_subassemblyProxy, null);
+		}
+
+		public void GetInputParameters()
+		{
+			_GetInputParametersMethod.Invoke(_subassemblyProxy, null);
+		}
+	}
+}
