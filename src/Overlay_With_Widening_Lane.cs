@@ -29,8 +29,6 @@ namespace Subassembly
 			string commonAppDataPath = Path.GetDirectoryName(Application.ExecutablePath);
 			string proxyDllTemplateFile = Path.Combine(commonAppDataPath, "ProxyDllTemplate.tpl");
 
-			// If the proxy exists but the template is missing, the constructor returns before
-			// loading, so every delegating method fails on its null MethodInfo.
 			bool needRebuildDll = false;
 			if (!File.Exists(subassemblyProxyDllPath))
 			{
@@ -48,7 +46,6 @@ namespace Subassembly
 			else
 			{
 				// unable to find dll template, do nothing
-				return;
 			}
 
 			if (needRebuildDll)

@@ -61,4 +61,12 @@ public class Tests : IDisposable
 		Assert.NotEqual(0, process.ExitCode);
 		Assert.Contains("Failed to compile assembly from source!", process.StandardError.ReadToEnd());
 	}
+
+	[Fact]
+	public void LoadsTheBuiltProxyWhenTheTemplateIsMissing()
+	{
+		Run("Draw");
+		File.Delete(Template);
+		Assert.Equal("Draw" + Values, Run("Draw").StandardOutput.ReadToEnd());
+	}
 }
