@@ -80,8 +80,8 @@ namespace Subassembly
 		// init methods
 		private static void InitializeMethods(string dllFile)
 		{
-			// Any load or lookup failure is swallowed, leaving whichever fields were already set
-			// and the rest null.
+			// A load or lookup failure is thrown on, so it escapes the static constructor as a
+			// compile failure does.
 			try
 			{
 				// load dll
@@ -104,6 +104,7 @@ namespace Subassembly
 			}
 			catch (System.Exception)
 			{
+				throw;
 			}
 		}
 
@@ -122,7 +123,10 @@ namespace Subassembly
 				{
 					// A compile failure escapes the static constructor, so every later use of this
 					// type throws TypeInitializationException.
-					throw new ApplicationException("Failed to compile assembly from source!" + cr.Errors.ToString());
+					string errors = "";
+					foreach (CompilerError error in cr.Errors)
+						errors += Environment.NewLine + error;
+					throw new ApplicationException("Failed to compile assembly from source!" + errors);
 				}
 			}
 		}
