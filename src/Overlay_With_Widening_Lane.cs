@@ -26,8 +26,8 @@ namespace Subassembly
 			string subassemblyProxyDllPath = Path.Combine(thisFileFolder, "49370c54cb5d4b5eaccf33812d46b575_Proxy.dll");
 
 			// proxy dll template path
-			string commonAppDataPath = Path.GetDirectoryName(Application.ExecutablePath);
-			string proxyDllTemplateFile = Path.Combine(commonAppDataPath, "ProxyDllTemplate.tpl");
+			string executableFolder = Path.GetDirectoryName(Application.ExecutablePath);
+			string proxyDllTemplateFile = Path.Combine(executableFolder, "ProxyDllTemplate.tpl");
 
 			bool needRebuildDll = false;
 			if (!File.Exists(subassemblyProxyDllPath))
