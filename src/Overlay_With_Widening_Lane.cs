@@ -59,10 +59,7 @@ namespace Subassembly
 				strCodes = strCodes.Replace("%Version_Proxy%", "13.3.854.0");
 
 				// assemblies referenced
-				string strAssemblyReferenced1 = "System.Windows.Forms.dll";
-				string strAssemblyReferenced2 = "Microsoft.CSharp.dll";
-				string strAssemblyReferenced3 = "System.dll";
-				string[] assemblies = { strAssemblyReferenced1, strAssemblyReferenced2, strAssemblyReferenced3 };
+				string[] assemblies = { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
 
 				// remove dll file
 				if (File.Exists(subassemblyProxyDllPath))
