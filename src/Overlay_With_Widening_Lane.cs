@@ -109,8 +109,8 @@ namespace Subassembly
 		// compile codes to dll
 		private static void CompileCodes(string sourceCodes, string[] assembliesReferenced, string outputDLLPath)
 		{
-			// Passing true keeps the compiled assembly on disk at outputDLLPath, which the
-			// freshness check depends on next time.
+			// The compiled assembly is kept on disk at outputDLLPath, which the freshness check
+			// depends on next time; passing true adds debug information.
 			var cp = new CompilerParameters(assembliesReferenced, outputDLLPath, true);
 			cp.GenerateExecutable = false;
 			using (var cSharpCodeProvider = new CSharpCodeProvider())
